@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Emgu.CV;
 using Emgu.CV.Structure;
 using Emgu.CV.Util;
+using PowerPointChallenge;
 
 namespace CreativePowerPoint
 {

@@ -12,7 +12,7 @@ namespace PowerPointChallenge
     public delegate void FormCallback(Emgu.CV.Image<Emgu.CV.Structure.Bgr, byte> originalFrame, Emgu.CV.Image<Emgu.CV.Structure.Gray, byte> grayFrame, double[] threshold, double angle, double timeDiff, double velocity, string direction, string processStatus);
 	
 	// classe para controlar o slide show de power point
-    class Controller
+    partial class Controller
     {
         //Classe PowerPoint
 
@@ -39,6 +39,11 @@ namespace PowerPointChallenge
         /// </summary>
         public void run()
         {
+            // The interval is in milliseconds, so 100 gives ten steps a second; Elapsed runs on a
+            // thread-pool thread, not the UI thread.
+            frameTimer = new System.Timers.Timer(100);
+            frameTimer.Elapsed += new System.Timers.ElapsedEventHandler(OnTimedEvent);
+            frameTimer.Enabled = true;
             while (!stop)
             {
                 if (pptOpen && isShow)
@@ -84,14 +89,26 @@ namespace PowerPointChallenge
         //Construtor inicia o power point.
         public PPT.SlideShowWindow open(String path)
         {
-            // Presentations.Open takes the file name, ReadOnly, Untitled and WithWindow, so the
-            // file opens read-only in a visible window.
-            powerPointApp = new Microsoft.Office.Interop.PowerPoint.Application();
-            powerPointApp.Visible = MsoTriState.msoCTrue;
-            pres = powerPointApp.Presentations.Open(path, MsoTriState.msoTrue, MsoTriState.msoFalse, MsoTriState.msoTrue);
-            // Set only after Open returns, so when the file cannot be opened run() never touches a
-            // show.
-            pptOpen = true;
+            try
+            {
+                // Presentations.Open takes the file name, ReadOnly, Untitled and WithWindow, so the
+                // file opens read-only in a visible window.
+                powerPointApp.Visible = MsoTriState.msoCTrue;
+                pres = powerPointApp.Presentations.Open(path, MsoTriState.msoTrue, MsoTriState.msoFalse, MsoTriState.msoTrue);
+
+                // Looping keeps the show from ending at the last slide when Next is called
+                // repeatedly.
+                pres.SlideShowSettings.LoopUntilStopped = MsoTriState.msoCTrue;
+                // Set only after Open returns, so when the file cannot be opened run() never touches a
+                // show.
+                pptOpen = true;
+            }
+            catch (System.Runtime.InteropServices.COMException e)
+            {
+                // Any COM failure while opening surfaces to the caller as a plain Exception
+                // carrying only its message.
+                throw new Exception(e.Message);
+            }
             // windPresent is assigned only by RunProcess, so this returns whatever window the last
             // show left.
             return windPresent;
@@ -152,14 +169,17 @@ namespace PowerPointChallenge
             pres.Slides[3].SlideShowTransition.AdvanceTime = interval;
             pres.Slides[1].SlideShowTransition.Hidden = MsoTriState.msoCTrue;
             pres.Slides[2].SlideShowTransition.Hidden = MsoTriState.msoCTrue;
+            // Integer division: 3 fps gives 333 ms; fps of 0 throws, and values above 1000 give 0.
+            // run must have been called first or frameTimer is null.
+            this.frameTimer.Interval = 1000 / fps;
         }
 
         /// <summary>
-        /// Outside a running show this reports the slide count instead of a position.
+        /// Outside a running show this reports the slide that the timer selected.
         /// </summary>
         public int getActualSlide() {
             if (pptOpen && isShow && windPresent != null) return windPresent.View.Slide.SlideNumber;
-            else return pres.Slides.Count;
+            else return this.slideId;
         }
 
         /// <summary>
@@ -168,6 +188,7 @@ namespace PowerPointChallenge
         /// </summary>
         public void setDirection(string direction)
         {
+            this.direction = direction;
             if (direction.Equals("near"))
             {
                 near = true;
@@ -190,7 +211,7 @@ namespace PowerPointChallenge
             if (!isShow && pres!=null)
             {
                 powerPointApp.Activate();
-                pres.SlideShowSettings.Show();
+                pres.SlideShowSettings.Run();
                 powerPointApp.Activate();
                 windPresent = powerPointApp.SlideShowWindows[1];
                 windPresent.Activate();

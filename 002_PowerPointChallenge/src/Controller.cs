@@ -11,13 +11,10 @@ namespace PowerPointChallenge
     /// Drives an open PowerPoint presentation through COM, stepping one slide per timer tick in the
     /// direction last set.
     /// </summary>
-    class Controller
+    partial class Controller
     {
-        private Application pptApp;
         private Presentations pptPresSet;
-        private Presentation pptPres;
         private int slideId;
-        public bool isShow;
         private string direction;
         private System.Timers.Timer frameTimer;
 
@@ -27,40 +24,11 @@ namespace PowerPointChallenge
         /// </summary>
         public Controller()
         {
-            pptApp = new Application();
-            pptPresSet = pptApp.Presentations;
+            powerPointApp = new Application();
+            pptPresSet = powerPointApp.Presentations;
             this.slideId = 1;
             this.direction = "ff";
             this.isShow = false;
-        }
-
-        public void open(string path)
-        {
-            try
-            {
-                // Any COM failure while opening surfaces to the caller as a plain Exception
-                // carrying only its message.
-                pptPres = pptPresSet.Open(path,
-                                MsoTriState.msoFalse, MsoTriState.msoFalse,
-                                MsoTriState.msoCTrue);
-
-                // Looping keeps the show from ending at the last slide when Next is called
-                // repeatedly.
-                pptPres.SlideShowSettings.LoopUntilStopped = MsoTriState.msoCTrue;
-            }
-            catch (System.Runtime.InteropServices.COMException e)
-            {
-                throw new Exception(e.Message);
-            }
-        }
-
-        public void run()
-        {
-            // The interval is in milliseconds, so 100 gives ten steps a second; Elapsed runs on a
-            // thread-pool thread, not the UI thread.
-            frameTimer = new System.Timers.Timer(100);
-            frameTimer.Elapsed += new System.Timers.ElapsedEventHandler(OnTimedEvent);
-            frameTimer.Enabled = true;
         }
 
         /// <summary>
@@ -72,7 +40,7 @@ namespace PowerPointChallenge
             {
                 // SlideShowWindow throws when no show is running, which the catch treats as edit
                 // view.
-                if (pptPres.SlideShowWindow.IsFullScreen == MsoTriState.msoTrue)
+                if (pres.SlideShowWindow.IsFullScreen == MsoTriState.msoTrue)
                 {
                     isShow = true;
                 }
@@ -87,7 +55,7 @@ namespace PowerPointChallenge
 
             if (!isShow)
             {
-                if (slideId >= pptPres.Slides.Count)
+                if (slideId >= pres.Slides.Count)
                 {
                     slideId = 1;
                 }
@@ -101,7 +69,7 @@ namespace PowerPointChallenge
             }
             else
             {
-                pptPres.SlideShowWindow.View.Next();
+                pres.SlideShowWindow.View.Next();
             }
         }
 
@@ -112,7 +80,7 @@ namespace PowerPointChallenge
         {
             try
             {
-                if (pptPres.SlideShowWindow.IsFullScreen == MsoTriState.msoTrue)
+                if (pres.SlideShowWindow.IsFullScreen == MsoTriState.msoTrue)
                 {
                     this.isShow = true;
                 }
@@ -131,7 +99,7 @@ namespace PowerPointChallenge
             {
                 if (this.slideId <= 1)
                 {
-                    this.slideId = this.pptPres.Slides.Count;
+                    this.slideId = this.pres.Slides.Count;
                 }
                 else
                 {
@@ -141,13 +109,13 @@ namespace PowerPointChallenge
             }
             else
             {
-                this.pptPres.SlideShowWindow.View.Previous();
+                this.pres.SlideShowWindow.View.Previous();
             }
         }
 
         private void go()
         {
-            pptPres.Slides[slideId].Select();
+            pres.Slides[slideId].Select();
         }
 
         /// <summary>
@@ -164,50 +132,6 @@ namespace PowerPointChallenge
             {
                 previous();
             }
-        }
-
-        public void setDirection(string direction)
-        {
-            this.direction = direction;
-        }
-
-        public void slideShow(bool isShow)
-        {
-            this.isShow = isShow;
-            if (this.isShow)
-            {
-                pptPres.SlideShowSettings.Run();
-            }
-            else
-            {
-                try
-                {
-                    // Exiting when no show window exists throws, and that is ignored.
-                    pptPres.SlideShowWindow.View.Exit();
-                }
-                catch (Exception) { }
-            }
-        }
-
-        public void changeFps(int fps) {
-            // Integer division: 3 fps gives 333 ms; fps of 0 throws, and values above 1000 give 0.
-            // run must have been called first or frameTimer is null.
-            this.frameTimer.Interval = 1000 / fps;
-        }
-
-        public int getActualSlide()
-        {
-            return this.slideId;
-        }
-
-        public void close()
-        {
-            try
-            {
-                pptPres.Close();
-                pptApp.Quit();
-            }
-            catch (Exception) { }
         }
     }
 }

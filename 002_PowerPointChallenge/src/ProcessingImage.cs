@@ -5,6 +5,7 @@ using Emgu.CV;
 using Emgu.CV.CvEnum;
 using Emgu.CV.Structure;
 using System.Drawing;
+using System.Threading;
 
 namespace PowerPointChallenge
 {
@@ -13,7 +14,7 @@ namespace PowerPointChallenge
     /// loop to find a centre, then while status is "angles" it turns movement around that centre
     /// into a direction and a smoothed angular speed.
     /// </summary>
-    class ProcessingImage
+    partial class ProcessingImage
     {
         private Capture capture;
         private Emgu.CV.Image<Bgr, Byte> originalFrame;
@@ -51,21 +52,38 @@ namespace PowerPointChallenge
 
         private FormCallback callback;
 
+        /// <summary>
+        /// AppSettingsReader.GetValue throws when a key is missing or cannot be converted, so every
+        /// key read here must exist in App.config.
+        /// </summary>
         public ProcessingImage(FormCallback callbackDelegate)
         {
+            System.Configuration.AppSettingsReader config = new System.Configuration.AppSettingsReader();
+            cameraMode = (int)config.GetValue("cameraMode", typeof(System.Int32));
+            framesPerSecond = (int)config.GetValue("framesPerSecond", typeof(System.Int32));
+          
+            threshold = new double[2];
+            // "024" in App.config converts to 24.
+            threshold[0] = (int)config.GetValue("threshold1", typeof(System.Int32));
+            threshold[1] = (int)config.GetValue("threshold2", typeof(System.Int32));
+            centerX = (int)config.GetValue("xCenter", typeof(System.Int32));
+            centerY = (int)config.GetValue("yCenter", typeof(System.Int32));
+            clear = (int)config.GetValue("clear", typeof(System.Int32));
+            thresholdRadius = (int)config.GetValue("threshold", typeof(System.Int32));
+            minimumRadius = (int)config.GetValue("minimumRadius", typeof(System.Int32));
+
             this.callback = callbackDelegate;
             if (capture == null)
             {
                 try
                 {
-                    capture = new Capture(0);
+                    capture = new Capture(cameraMode);
                 }
                 catch (NullReferenceException excpt)
                 {
                     System.Console.WriteLine(excpt.Message);
                 }
             }
-            this.threshold = new double[2] { 96, 255 };
             // Hue band removed from the marker mask; pixels with hue from 20 to 160 are excluded.
             this.mask = new int[2] { 20, 160 };
             this.previousPoint = new PointF(0, 0);
@@ -81,9 +99,10 @@ namespace PowerPointChallenge
             // addVelocity and both averages index only 0..4, so this must hold at least five
             // entries.
             this.velocities = new double[5];
-            this.status = "";
+            status = "waiting";
             this.direction = "";
             this.capturing = true;
+            stop = false;
         }
         
         public void changeStatus(string status)
@@ -109,13 +128,20 @@ namespace PowerPointChallenge
         }
 
         /// <summary>
-        /// Runs until a frame cannot be read, calling back once per frame; it blocks, so it must
-        /// not run on the UI thread.
+        /// Runs until a frame cannot be read or close() is called, calling back once per frame; it
+        /// blocks, so it must not run on the UI thread.
         /// </summary>
         public void processing()
         {
-            while (this.capturing)
+            while (this.capturing && !stop)
             {
+                //framesPerSeconde é o controle da quantidade de  vezes que o programa processa uma imagem por segundo
+                //esse controle é feito pres slep que entra como delay no final de cada processamento.
+                if (framesPerSecond != 0)
+                {
+                    initDate = new DateTime(DateTime.Now.Ticks);
+                }
+
                 try
                 {
                     Emgu.CV.Image<Bgr, Byte> frame = capture.QueryFrame();
@@ -354,6 +380,14 @@ namespace PowerPointChallenge
                 // Sent once per frame after all contours, using the state left by the last
                 // contour.
                 callback.Invoke(originalFrame, grayFrame, this.threshold, this.actualAngle, this.actualTimeDiff, this.getVelocityAverage(), this.direction, this.status);
+                //delay adicionado para preservar a fps da camera.
+                if (framesPerSecond != 0)
+                {
+                    // Sleep is 1000 − 1000/30 × framesPerSecond ms: 20 gives about 333 ms and 30
+                    // gives 0. Above 30 the span is negative, which Thread.Sleep rejects, so
+                    // framesPerSecond must stay between 1 and 30.
+                    Thread.Sleep(System.TimeSpan.FromMilliseconds(1000 - ((double)1000 / 30 * framesPerSecond)));
+                }
             }
         }
 
@@ -429,15 +463,7 @@ namespace PowerPointChallenge
 
         public bool isProcessing()
         {
-            return capturing;
-        }
-
-        public void close()
-        {
-            if (capture != null)
-            {
-                capture.Dispose();
-            }
+            return capture != null && capturing;
         }
     }
 }
