@@ -136,8 +136,8 @@ namespace PowerPointChallenge
             //verifica se o processo atualizou seu status para falar que o programa está rodando.
             if (processStatus.Equals("angles") && status.Equals("center"))
             {
-                // The process reports "angles" on every frame, so this leaves "center" on the
-                // first frame after Start.
+                // The process reports "angles" once the traced loop closes, which leaves
+                // "center".
                 changeStatus("running");
             }
 
@@ -154,8 +154,8 @@ namespace PowerPointChallenge
         //comando de click para o botão start. 
         private void StartCapture_Click(object sender, EventArgs e)
         {
-            // The form and the process must both be in "center"; the process analyses frames only
-            // in "center" or "waiting".
+            // The form and the process must both be in "center"; the process traces the loop only
+            // in "center".
             changeStatus("center");
             process.changeStatus("center");
             startButton.Enabled = false;
@@ -232,8 +232,8 @@ namespace PowerPointChallenge
         //comando de click para os botão reset, o formulário retorna para o estado de cofiguração e calibragem do binario e centro.
         private void resetButton_Click(object sender, EventArgs e)
         {
-            // process.reset sets the process status to "running", so it skips frames until Start
-            // sets "center" again.
+            // process.reset clears the process status, so it traces no loop until Start sets
+            // "center" again.
             changeStatus("waiting");
             process.reset();
             startButton.Enabled = true;
@@ -250,14 +250,14 @@ namespace PowerPointChallenge
         }
 
         /// <summary>
-        /// Flags are set before Abort, but Abort follows at once, so cap.Dispose and closeWind run
-        /// only if the loops reach them first.
+        /// process.close disposes the camera itself; the PowerPoint thread is left to finish, since
+        /// closeWind closes the show, the presentation and PowerPoint there.
         /// </summary>
         private void closeAll() {
             process.close();
             processThread.Abort();
             powerpoint.close();
-            powerpointThread.Abort();
+            powerpointThread.Join();
         }
     }
 }
