@@ -67,11 +67,9 @@ namespace Emgu.CV.Structure
         }
     }
 
-    /// <summary>Hue 0-179 (degrees / 2), saturation and value 0-255.</summary>
+    /// <summary>Hue 0-179 (degrees / 2), saturation and value 0-255; only images use it here.</summary>
     public struct Hsv : IColor
     {
-        public double Hue, Satuation, Value;
-
         public int Dimension
         {
             get { return 3; }
@@ -79,7 +77,7 @@ namespace Emgu.CV.Structure
 
         public MCvScalar MCvScalar
         {
-            get { return new MCvScalar(Hue, Satuation, Value); }
+            get { return new MCvScalar(); }
         }
     }
 
