@@ -295,23 +295,13 @@ namespace Microsoft.Office.Interop.PowerPoint
 
         public Font Font
         {
-            get { return new Font(paragraphs); }
+            get { return new Font { Color = new ColorFormat(paragraphs) }; }
         }
     }
 
     public class Font
     {
-        private readonly List<Paragraph> paragraphs;
-
-        internal Font(List<Paragraph> paragraphs)
-        {
-            this.paragraphs = paragraphs;
-        }
-
-        public ColorFormat Color
-        {
-            get { return new ColorFormat(paragraphs); }
-        }
+        public ColorFormat Color { get; internal set; }
     }
 
     public class ColorFormat
@@ -358,10 +348,6 @@ namespace Microsoft.Office.Interop.PowerPoint
         {
             lock (Application.machine)
             {
-                if (presentation.show != null)
-                {
-                    presentation.show.View.Exit();
-                }
                 presentation.show = new SlideShowWindow(presentation);
                 presentation.show.View.GotoSlide(Math.Max(1, presentation.show.View.Visible(0, 1)));
                 return presentation.show;
