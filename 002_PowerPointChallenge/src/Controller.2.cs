@@ -99,8 +99,8 @@ namespace PowerPointChallenge
                 // Looping keeps the show from ending at the last slide when Next is called
                 // repeatedly.
                 pres.SlideShowSettings.LoopUntilStopped = MsoTriState.msoCTrue;
-                // Set only after Open returns, so when the file cannot be opened run() never touches a
-                // show.
+                // Set only after Open returns, so when the file cannot be opened run() never
+                // touches a show.
                 pptOpen = true;
             }
             catch (System.Runtime.InteropServices.COMException e)

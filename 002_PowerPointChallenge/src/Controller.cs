@@ -13,7 +13,6 @@ namespace PowerPointChallenge
     /// </summary>
     partial class Controller
     {
-        private Presentations pptPresSet;
         private int slideId;
         private string direction;
         private System.Timers.Timer frameTimer;
@@ -25,7 +24,6 @@ namespace PowerPointChallenge
         public Controller()
         {
             powerPointApp = new Application();
-            pptPresSet = powerPointApp.Presentations;
             this.slideId = 1;
             this.direction = "ff";
             this.isShow = false;

@@ -25,7 +25,7 @@ namespace PowerPointChallenge.Tests
             Assert.True(SpinWait.SpinUntil(() => Application.OpenForms.Count > 0 && Application.OpenForms[0].IsHandleCreated, 10000));
             window = Application.OpenForms[0];
             // Mono runs invokes while Load still goes on; it ends just after starting the PowerPoint thread.
-            Assert.True(Until(() => On(() => window.GetType().GetField("powerpointThread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window) != null)));
+            Assert.True(SpinWait.SpinUntil(() => On(() => window.GetType().GetField("powerpointThread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window) != null), 5000));
             Thread.Sleep(200);
         }
 
@@ -86,20 +86,6 @@ namespace PowerPointChallenge.Tests
             On(() => typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { new KeyEventArgs(key) }));
         }
 
-        private static bool Until(Func<bool> condition, int milliseconds = 5000)
-        {
-            DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
-            while (!condition())
-            {
-                if (DateTime.Now > end)
-                {
-                    return false;
-                }
-                Thread.Sleep(50);
-            }
-            return true;
-        }
-
         [Fact]
         public void LoadsWaitingWithBothPicturesAndTheConfiguredThresholds()
         {
@@ -108,8 +94,8 @@ namespace PowerPointChallenge.Tests
             Assert.Equal("Esperando para configuração.", Text("statusValue"));
             Assert.True(Enabled("startButton"));
             Assert.False(Enabled("resetButton"));
-            Assert.True(Until(() => On(() => ((PictureBox)Find("originalImage")).Image != null && ((PictureBox)Find("grayImage")).Image != null)));
-            Assert.True(Until(() => Text("thresholdValue1") == "96" && Text("thresholdValue2") == "255"));
+            Assert.True(SpinWait.SpinUntil(() => On(() => ((PictureBox)Find("originalImage")).Image != null && ((PictureBox)Find("grayImage")).Image != null), 5000));
+            Assert.True(SpinWait.SpinUntil(() => Text("thresholdValue1") == "96" && Text("thresholdValue2") == "255", 5000));
         }
 
         [Fact]
@@ -124,7 +110,7 @@ namespace PowerPointChallenge.Tests
             Key(Keys.S);
             Key(Keys.S);
             Assert.Equal("Threshold Image: 95", Text("statusValue"));
-            Assert.True(Until(() => Text("thresholdValue1") == "95"));
+            Assert.True(SpinWait.SpinUntil(() => Text("thresholdValue1") == "95", 5000));
         }
 
         [Fact]
@@ -139,9 +125,9 @@ namespace PowerPointChallenge.Tests
             // The threshold is set only while waiting.
             Click("thresholdValue1");
             Assert.Equal("Procurando centro.", Text("statusValue"));
-            Assert.True(Until(() => Text("statusValue") == "Processando.", 15000));
+            Assert.True(SpinWait.SpinUntil(() => Text("statusValue") == "Processando.", 15000));
             string slide = Text("slideValue");
-            Assert.True(Until(() => Text("slideValue") != slide));
+            Assert.True(SpinWait.SpinUntil(() => Text("slideValue") != slide, 5000));
         }
 
         [Fact]
