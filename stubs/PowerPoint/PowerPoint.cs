@@ -191,7 +191,7 @@ namespace Microsoft.Office.Interop.PowerPoint
         {
             this.presentation = presentation;
             SlideIndex = index;
-            Shapes = new Shapes(paragraphs.Select(text => new Paragraph { Text = text }).ToList());
+            Shapes = new Shapes(paragraphs.Select(text => new Paragraph()).ToList());
             SlideShowTransition = new SlideShowTransition();
         }
 
@@ -268,9 +268,9 @@ namespace Microsoft.Office.Interop.PowerPoint
         public TextRange TextRange { get; internal set; }
     }
 
+    /// <summary>A paragraph of a slide's text; only its colour is kept.</summary>
     internal class Paragraph
     {
-        internal string Text;
         internal int Color;
     }
 
