@@ -8,15 +8,11 @@ namespace Emgu.CV.UI
 {
     public class ImageBox : PictureBox
     {
-        private IImage image;
-
         /// <summary>Takes a picture of the image at once and shows it on the control's own thread.</summary>
         public new IImage Image
         {
-            get { return image; }
             set
             {
-                image = value;
                 Bitmap picture = value == null ? null : value.Bitmap;
                 if (InvokeRequired)
                 {

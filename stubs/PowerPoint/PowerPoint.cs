@@ -15,13 +15,12 @@ namespace Microsoft.Office.Interop.PowerPoint
     {
         internal static readonly object machine = new object();
         internal static readonly Presentations presentations = new Presentations();
-        private static MsoTriState visible;
         private static string lastShown;
 
+        /// <summary>There is no window to show.</summary>
         public MsoTriState Visible
         {
-            get { lock (machine) return visible; }
-            set { lock (machine) visible = value; }
+            set { }
         }
 
         public Presentations Presentations
