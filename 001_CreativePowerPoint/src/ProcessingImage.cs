@@ -120,9 +120,9 @@ namespace CreativePowerPoint
          */
         public void processing()
         {
-            // This loop never returns, so it blocks whichever thread calls processing(). The form
-            // receives one callback per frame.
-            while (true)
+            // Without a camera this returns at once; otherwise the loop never returns, so it blocks
+            // whichever thread calls processing(). The form receives one callback per frame.
+            while (capture != null)
             {
                 // Each frame is scaled to 350x350 pixels with cubic interpolation. The final true
                 // keeps the aspect ratio, so the result may be smaller on one side. All pixel
@@ -322,7 +322,7 @@ namespace CreativePowerPoint
 
                                     actualTime = DateTime.Now;
                                     timeDiference = (actualTime - previousTime);
-                                    actualTimeDiff = Math.Round((timeDiference.Seconds + (double)(timeDiference.Milliseconds / 100.0)), 1);
+                                    actualTimeDiff = Math.Round(timeDiference.TotalSeconds, 1);
                                     // Velocity is recorded only when the rounded time difference
                                     // is positive, which avoids dividing by zero.
                                     if (actualTimeDiff > 0)
@@ -433,9 +433,9 @@ namespace CreativePowerPoint
         private double getAngleBetweenPoints(PointF P1, PointF P2, PointF center)
         {
             // This uses the tangent of the angle between two lines through the centre: (m1 - m2) /
-            // (1 + m1*m2). Atan limits the result to -90..90 degrees, and its sign gives the
-            // turning direction.
-            Double t1 = (Gradient(P1, center) - Gradient(P2, center)) / (1 + Gradient(P1, center) * Gradient(P2, center));
+            // (1 + m1*m2), with both slopes multiplied out so a vertical line stays finite. Atan
+            // limits the result to -90..90 degrees, and its sign gives the turning direction.
+            Double t1 = ((Double)(P1.Y - center.Y) * (P2.X - center.X) - (Double)(P2.Y - center.Y) * (P1.X - center.X)) / ((Double)(P1.X - center.X) * (P2.X - center.X) + (Double)(P1.Y - center.Y) * (P2.Y - center.Y));
             Double ang = Math.Atan(t1) * 180 / Math.PI;
             return ang;
         }

@@ -346,9 +346,9 @@ namespace PowerPointChallenge
 
                                 this.timeDiference = this.actualTime - this.previousTime;
 
-                                // Only the Seconds and Milliseconds parts are used, with
-                                // Milliseconds divided by 100: 1 s 250 ms gives 1 + 2.5 = 3.5.
-                                this.actualTimeDiff = Math.Round(this.timeDiference.Seconds + (this.timeDiference.Milliseconds / 100d),1);
+                                // Whole time in seconds to one decimal: 1 s 250 ms gives 1.2; a step
+                                // under 50 ms gives 0, which records no speed.
+                                this.actualTimeDiff = Math.Round(this.timeDiference.TotalSeconds,1);
 
                                 if (this.actualTimeDiff > 0)
                                 {
@@ -448,9 +448,10 @@ namespace PowerPointChallenge
 
         private double getAngleBetweenPoints(PointF P1, PointF P2, PointF center)
         {
-            // Tangent of the angle between two lines from their slopes; a point vertically in line
-            // with the centre gives an infinite slope, and perpendicular lines a zero denominator.
-            double gradient = (this.Gradient(P1, center) - this.Gradient(P2, center)) / (1 + this.Gradient(P1, center) * this.Gradient(P2, center));
+            // Tangent of the angle between two lines, (m1 - m2) / (1 + m1*m2), with both slopes
+            // multiplied out so a line straight above or below the centre stays finite;
+            // perpendicular lines give a zero denominator, so 90 degrees.
+            double gradient = ((double)(P1.Y - center.Y) * (P2.X - center.X) - (double)(P2.Y - center.Y) * (P1.X - center.X)) / ((double)(P1.X - center.X) * (P2.X - center.X) + (double)(P1.Y - center.Y) * (P2.Y - center.Y));
             double angle = (Math.Atan(gradient) * 180) / Math.PI;
             return angle;
         }

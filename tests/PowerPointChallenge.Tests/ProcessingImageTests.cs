@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
 using System.Linq;
 using System.Threading;
@@ -11,6 +12,34 @@ namespace PowerPointChallenge.Tests
 {
     public class ProcessingImageTests
     {
+        /// <summary>Each accepted turn step (one with a direction) must report the seconds since the one before.</summary>
+        private class StepClock
+        {
+            private readonly Stopwatch clock = Stopwatch.StartNew();
+            private readonly List<double> errors = new List<double>();
+            private double last = -1;
+
+            public void Add(string direction, double timeDiff)
+            {
+                if (direction == "")
+                {
+                    return;
+                }
+                double now = clock.Elapsed.TotalSeconds;
+                if (last >= 0)
+                {
+                    errors.Add(timeDiff - (now - last));
+                }
+                last = now;
+            }
+
+            public void AssertInSeconds()
+            {
+                Assert.True(errors.Count > 20);
+                Assert.All(errors, error => Assert.InRange(error, -0.15, 0.15));
+            }
+        }
+
         [Fact]
         public void TracesTheLoopThenTurnsRotationIntoDirectionsAndSpeed()
         {
@@ -18,8 +47,10 @@ namespace PowerPointChallenge.Tests
             List<string> statuses = new List<string>(), directions = new List<string>();
             double fastest = 0;
             Image<Gray, byte> mask = null;
+            StepClock steps = new StepClock();
             ProcessingImage process = new ProcessingImage((original, gray, threshold, angle, timeDiff, velocity, direction, status) =>
             {
+                steps.Add(direction, timeDiff);
                 statuses.Add(status);
                 directions.Add(direction);
                 fastest = Math.Max(fastest, velocity);
@@ -37,6 +68,7 @@ namespace PowerPointChallenge.Tests
             Assert.Equal("ff", directions.First(direction => direction != ""));
             Assert.Equal("rw", directions.Last(direction => direction != ""));
             Assert.True(fastest > 0);
+            steps.AssertInSeconds();
             Assert.False(process.isProcessing());
             // The mask holds the marker alone: a disc of radius about 14 px at the 250 px scale.
             using (Bitmap bitmap = mask.Bitmap)
@@ -45,6 +77,20 @@ namespace PowerPointChallenge.Tests
                 Assert.All(pixels, pixel => Assert.Contains(pixel.R, new[] { 0, 255 }));
                 Assert.InRange(pixels.Count(pixel => pixel.R == 255), 450, 800);
             }
+        }
+
+        [Fact]
+        public void TheFirstPartTimesTurnStepsInSeconds()
+        {
+            Environment.SetEnvironmentVariable("CAMERA_FRAMES", Paths.Camera);
+            StepClock steps = new StepClock();
+            CreativePowerPoint.ProcessingImage process = new CreativePowerPoint.ProcessingImage((original, gray, threshold, angle, timeDiff, velocity, direction, status) => steps.Add(direction, timeDiff));
+            process.changeStatus("center");
+
+            // Its loop ends only when a frame cannot be read, after the last one.
+            Record.Exception(() => process.processing());
+
+            steps.AssertInSeconds();
         }
 
         [Fact]
