@@ -28,11 +28,14 @@ namespace PowerPointChallenge
         public bool isShow = false;
 
         //variaveis auxiliares para o thead
-        bool stop = false;
+        volatile bool stop = false;
 
-        bool near = false;
+        volatile bool near = false;
 
         bool recoverSlideShow = false;
+
+        // Slide on show when StopProcess ended it, where RunProcess goes back to.
+        int recoverSlide;
         /// <summary>
         /// Loop of the PowerPoint thread. It runs until close() sets stop, then closes the show,
         /// the presentation and PowerPoint on this same thread.
@@ -57,7 +60,8 @@ namespace PowerPointChallenge
                         if (near)
                         {
                             StopProcess();
-                            windPresent.View.Exit();
+                            // StopProcess has ended the show; an ended show cannot be exited again.
+                            if (isShow) windPresent.View.Exit();
                             powerPointApp.Activate();
                             windPresent.Activate();
                             RunProcess();
@@ -71,10 +75,10 @@ namespace PowerPointChallenge
 
         /// <summary>
         /// Each step is guarded because open may have failed before the presentation or the
-        /// application existed.
+        /// application existed, and a show already ended cannot be exited again.
         /// </summary>
         private void closeWind() {
-            if (windPresent != null) {
+            if (windPresent != null && isShow) {
                 windPresent.View.Exit();
             }
             if (pres != null) {
@@ -215,12 +219,11 @@ namespace PowerPointChallenge
                 powerPointApp.Activate();
                 windPresent = powerPointApp.SlideShowWindows[1];
                 windPresent.Activate();
-                // Must come before the recovery jump, because getActualSlide reads the new window
-                // only while isShow is true.
+                // From here getActualSlide reads the new window.
                 isShow = true;
                 if (recoverSlideShow) {
-                    // Goes one past the slide that the freshly started show reports.
-                    windPresent.View.GotoSlide(getActualSlide() + 1);
+                    // Goes back to the slide on show when it was stopped.
+                    windPresent.View.GotoSlide(recoverSlide);
                     recoverSlideShow = false;
                 }
             }
@@ -232,6 +235,7 @@ namespace PowerPointChallenge
             isShow = false;
             if (windPresent != null)
             {       
+                recoverSlide = windPresent.View.Slide.SlideNumber;
                 windPresent.View.Exit();
                 recoverSlideShow = true;
             }
@@ -305,8 +309,8 @@ namespace PowerPointChallenge
                 index = win.View.Slide.SlideIndex;
             }
 
-            // An index of 0 or below wraps to the last slide.
-            if (index <= 0)
+            // One slide back; before the first it wraps to the last slide.
+            if (--index <= 0)
             {
                 index = slides.Count;
             }
@@ -335,8 +339,8 @@ namespace PowerPointChallenge
                 index = win.View.Slide.SlideIndex;
             }
 
-            // An index past the last slide wraps to the first.
-            if (index > slides.Count) {
+            // One slide on; past the last it wraps to the first.
+            if (++index > slides.Count) {
                 index = 1;
             }
             win.View.GotoSlide(index);

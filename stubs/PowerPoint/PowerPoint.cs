@@ -482,14 +482,14 @@ namespace Microsoft.Office.Interop.PowerPoint
             }
         }
 
-        /// <summary>Ends the show, back to edit view; nothing once it has ended.</summary>
+        /// <summary>Ends the show, back to edit view; throws once it has ended, as its window is gone.</summary>
         public void Exit()
         {
             lock (Application.machine)
             {
                 if (!Running)
                 {
-                    return;
+                    throw new COMException("The slide show has ended.");
                 }
                 presentation.show = null;
                 if (presentation.IsOpen)

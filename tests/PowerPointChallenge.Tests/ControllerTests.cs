@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
 using Microsoft.Office.Core;
@@ -72,16 +73,50 @@ namespace PowerPointChallenge.Tests
             Assert.True(controller.isShow);
             Assert.Equal(1, controller.getActualSlide());
             controller.setDirection("ff");
-            Assert.True(Steps(1, 2));
+            Assert.True(Steps(2, 3));
+            controller.setDirection("");
+            Thread.Sleep(150);
+            int stopped = controller.getActualSlide();
             controller.slideShow(false);
             Assert.False(controller.isShow);
             Assert.Throws<COMException>(() => new Application().ActivePresentation.SlideShowWindow);
 
-            // A show ended in PowerPoint is noticed at the controller's next step.
+            // A show started again goes back to the slide where it stopped.
             controller.slideShow(true);
             Assert.True(controller.isShow);
+            Assert.Equal(stopped, controller.getActualSlide());
+            // A show ended in PowerPoint is noticed at the controller's next step.
+            controller.setDirection("ff");
             new Application().ActivePresentation.SlideShowWindow.View.Exit();
             Assert.True(SpinWait.SpinUntil(() => !controller.isShow, 2000));
+        }
+
+        [Fact]
+        public void GesturesMoveAndRestartTheShowAndCloseEndsIt()
+        {
+            Run();
+            controller.setDirection("");
+            controller.slideShow(true);
+            int count = new Application().ActivePresentation.Slides.Count;
+
+            controller.setDirection("right");
+            Assert.Equal(2, controller.getActualSlide());
+            controller.setDirection("left");
+            controller.setDirection("left");
+            Assert.Equal(count, controller.getActualSlide());
+
+            // Near restarts the show on the slide it was on.
+            controller.setDirection("near");
+            FieldInfo near = typeof(Controller).GetField("near", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.True(SpinWait.SpinUntil(() => !(bool)near.GetValue(controller), 2000));
+            Assert.True(controller.isShow);
+            Assert.Equal(count, controller.getActualSlide());
+
+            // Closing after the show has stopped still closes the deck.
+            controller.slideShow(false);
+            controller.close();
+            Assert.True(loop.Join(2000));
+            Assert.Throws<COMException>(() => new Application().ActivePresentation);
         }
 
         [Theory]
