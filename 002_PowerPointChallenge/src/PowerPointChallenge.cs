@@ -12,7 +12,7 @@ namespace PowerPointChallenge
     //Classe utilizada para construir o programa como um todo.
     public partial class PowerPointChallenge : Form
     {
-        private delegate void SetWindowsFormsCallback(double[] threshold, double angle, double timeDiff, double velocity, string processStatus);
+        private delegate void SetWindowsFormsCallback(Image<Bgr, byte> originalFrame, Image<Gray, Byte> grayFrame, double[] threshold, double angle, double timeDiff, double velocity, string processStatus);
         /// <summary>
         /// Worker threads are stopped before components are disposed, since they still write to
         /// controls.
@@ -92,10 +92,7 @@ namespace PowerPointChallenge
         */
         public void drawForm(Image<Bgr, byte> originalFrame, Image<Gray, Byte> grayFrame, double[] threshold, double angle, double timeDiff, double velocity, string direction, string processStatus)
         {
-                // Runs on the processing thread. Images are set directly here; labels go through
-                // Invoke.
-                originalImage.Image = originalFrame;
-                grayImage.Image = grayFrame;
+                // Runs on the processing thread; images and labels are set through Invoke.
                 this.velocity = velocity;
 
                 //correção do valor utilizado para guiar o power point para frente e para trás
@@ -111,11 +108,13 @@ namespace PowerPointChallenge
                 SetWindowsFormsCallback d = new SetWindowsFormsCallback(setWindowsForms);
                 // Invoke blocks until the UI thread has run setWindowsForms, so the next frame
                 // waits for it.
-                Invoke(d, new object[] { threshold, angle, timeDiff, this.velocity, processStatus });
+                Invoke(d, new object[] { originalFrame, grayFrame, threshold, angle, timeDiff, this.velocity, processStatus });
         }
 
         //método da thread principal que recebe os parâmetros para atualisar no formulário janela
-        private void setWindowsForms(double[] threshold, double angle, double timeDiff, double velocity, string processStatus) {
+        private void setWindowsForms(Image<Bgr, byte> originalFrame, Image<Gray, Byte> grayFrame, double[] threshold, double angle, double timeDiff, double velocity, string processStatus) {
+            originalImage.Image = originalFrame;
+            grayImage.Image = grayFrame;
             thresholdValue1.Text = threshold[0].ToString();
             thresholdValue2.Text = threshold[1].ToString();
             angleValue.Text = angle.ToString();

@@ -1,37 +1,22 @@
 // Replacement for Emgu CV 2.x's ImageBox, written from this program's calls: a PictureBox that
-// shows an image given from any thread.
-using System;
-using System.Drawing;
+// shows an image, set like any control on its own thread.
 using System.Windows.Forms;
 
 namespace Emgu.CV.UI
 {
     public class ImageBox : PictureBox
     {
-        /// <summary>Takes a picture of the image at once and shows it on the control's own thread.</summary>
+        /// <summary>Shows a picture of the image taken at once.</summary>
         public new IImage Image
         {
             set
             {
-                Bitmap picture = value == null ? null : value.Bitmap;
-                if (InvokeRequired)
+                System.Drawing.Image shown = base.Image;
+                base.Image = value == null ? null : value.Bitmap;
+                if (shown != null)
                 {
-                    BeginInvoke(new Action(() => Show(picture)));
+                    shown.Dispose();
                 }
-                else
-                {
-                    Show(picture);
-                }
-            }
-        }
-
-        private void Show(Bitmap picture)
-        {
-            System.Drawing.Image shown = base.Image;
-            base.Image = picture;
-            if (shown != null)
-            {
-                shown.Dispose();
             }
         }
     }

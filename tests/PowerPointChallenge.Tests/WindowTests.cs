@@ -19,6 +19,8 @@ namespace PowerPointChallenge.Tests
         {
             System.IO.Directory.SetCurrentDirectory(folder);
             Environment.SetEnvironmentVariable("CAMERA_FRAMES", camera);
+            // As under a debugger on Windows: a control touched from another thread throws.
+            Control.CheckForIllegalCrossThreadCalls = true;
             ui = new Thread(() => typeof(Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null));
             ui.SetApartmentState(ApartmentState.STA);
             ui.Start();
