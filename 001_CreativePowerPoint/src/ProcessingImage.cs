@@ -448,15 +448,6 @@ namespace CreativePowerPoint
             return  Math.Sqrt(Math.Pow((P2.X - P1.X), 2) + Math.Pow((P2.Y - P1.Y), 2));
 
         }
-
-        /*
-         * Calculo do Gradiente entre dois pontos.
-         */
-        private Double Gradient(PointF P1, PointF P2)
-        {
-            // This is the slope from P2 to P1, computed in float arithmetic.
-            return (P1.Y - P2.Y) / (P1.X - P2.X);
-        }
         
     }
 }

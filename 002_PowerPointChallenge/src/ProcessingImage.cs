@@ -456,12 +456,6 @@ namespace PowerPointChallenge
             return angle;
         }
 
-        private double Gradient(PointF P1, PointF P2)
-        {
-            // Float division, so equal X values yield infinity or NaN rather than an exception.
-            return (P1.Y - P2.Y) / (P1.X - P2.X);
-        }
-
         public bool isProcessing()
         {
             return capture != null && capturing;
