@@ -11,7 +11,7 @@ namespace PowerPointChallenge.Tests
     {
         public static readonly string Root = FindRoot(AppDomain.CurrentDomain.BaseDirectory);
 
-        public static readonly string Program = Path.Combine(Root, "002_PowerPointChallenge");
+        public static readonly string Program = Path.Combine(Root, "PowerPointChallenge");
 
         public static readonly string Deck = Path.Combine(Program, "pptChallenge.ppt");
 
