@@ -19,10 +19,10 @@ namespace CreativePowerPoint
         private PointF previousPoint, actualPoint, centerPoint;
         private PointF[] points;
         private int distanceMin;
-        private double previuosAngle, actualAngle;
+        private double previousAngle, actualAngle;
         private String direction;
         private DateTime previousTime, actualTime;
-        private TimeSpan timeDiference;
+        private TimeSpan timeDifference;
         private double previousTimeDiff, actualTimeDiff;
         private Contour<Point> currentContour;
         private string status;
@@ -65,7 +65,7 @@ namespace CreativePowerPoint
 
             previousTime = DateTime.Now;
             actualTime = DateTime.Now;
-            timeDiference = (actualTime - previousTime);
+            timeDifference = (actualTime - previousTime);
             velocities = new Double[5];
             status = "";
             direction = "";
@@ -102,7 +102,7 @@ namespace CreativePowerPoint
 
             previousTime = DateTime.Now;
             actualTime = DateTime.Now;
-            timeDiference = (actualTime - previousTime);
+            timeDifference = (actualTime - previousTime);
             velocities = new Double[10];
             status = "";
             direction = "";
@@ -321,8 +321,8 @@ namespace CreativePowerPoint
                                     }
 
                                     actualTime = DateTime.Now;
-                                    timeDiference = (actualTime - previousTime);
-                                    actualTimeDiff = Math.Round(timeDiference.TotalSeconds, 1);
+                                    timeDifference = (actualTime - previousTime);
+                                    actualTimeDiff = Math.Round(timeDifference.TotalSeconds, 1);
                                     // Velocity is recorded only when the rounded time difference
                                     // is positive, which avoids dividing by zero.
                                     if (actualTimeDiff > 0)
@@ -336,7 +336,7 @@ namespace CreativePowerPoint
                                     previousPoint.X = actualPoint.X;
                                     previousPoint.Y = actualPoint.Y;
                                     previousTime = actualTime;
-                                    previuosAngle = actualAngle;
+                                    previousAngle = actualAngle;
                                     previousTimeDiff = actualTimeDiff;
 
                                 }
@@ -347,7 +347,7 @@ namespace CreativePowerPoint
                                     // accepted angle.
                                     direction = "";
                                     addVelocity(getVelocityAverage(0));
-                                    actualAngle = previuosAngle;
+                                    actualAngle = previousAngle;
                                 }
                             }
                         }

@@ -275,10 +275,10 @@ namespace PowerPointChallenge
         /// </summary>
         public static bool SendPpt(String commandName, int windowsHWND)
         {
-                return SendDeyboard(commandName, 0);
+                return SendKeyboard(commandName, 0);
         }
 
-        private static bool SendDeyboard(String commandName, int waitTime)
+        private static bool SendKeyboard(String commandName, int waitTime)
         {
             // A waitTime of 0 only yields the thread. SendWait returns after the keys are
             // processed.
@@ -287,7 +287,7 @@ namespace PowerPointChallenge
             return true;
         }
 
-        public static void LeftArrow(int curTag)
+        public static void LeftArrow(int slideNumber)
         {
             PPT.Application app;
             PPT.Presentation pres;
@@ -300,9 +300,9 @@ namespace PowerPointChallenge
             win = pres.SlideShowWindow;
 
             slides = pres.Slides;
-            if (curTag != null)
+            if (slideNumber != null)
             {
-                index = int.Parse(curTag.ToString());
+                index = int.Parse(slideNumber.ToString());
             }
             else
             {
@@ -317,7 +317,7 @@ namespace PowerPointChallenge
             win.View.GotoSlide(index);
 
         }
-        public static void RightArrow(int curTag)
+        public static void RightArrow(int slideNumber)
         {
             PPT.Application app;
             PPT.Presentation pres;
@@ -330,9 +330,9 @@ namespace PowerPointChallenge
             win = pres.SlideShowWindow;
 
             slides = pres.Slides;
-            if (curTag != null)
+            if (slideNumber != null)
             {
-                index = int.Parse(curTag.ToString());
+                index = int.Parse(slideNumber.ToString());
             }
             else
             {

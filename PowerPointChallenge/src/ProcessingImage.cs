@@ -30,13 +30,13 @@ namespace PowerPointChallenge
 
         private int distanceMin;
 
-        private double previuosAngle, actualAngle;
+        private double previousAngle, actualAngle;
 
         private string direction;
 
         private DateTime previousTime, actualTime;
         
-        private TimeSpan timeDiference;
+        private TimeSpan timeDifference;
         
         private double previousTimeDiff, actualTimeDiff;
 
@@ -95,7 +95,7 @@ namespace PowerPointChallenge
             this.distanceMin = 30;
             this.previousTime = DateTime.Now;
             this.actualTime = DateTime.Now;
-            this.timeDiference = this.actualTime - this.previousTime;
+            this.timeDifference = this.actualTime - this.previousTime;
             // addVelocity and both averages index only 0..4, so this must hold at least five
             // entries.
             this.velocities = new double[5];
@@ -121,7 +121,7 @@ namespace PowerPointChallenge
             this.distanceMin = 50;
             this.previousTime = DateTime.Now;
             this.actualTime = DateTime.Now;
-            this.timeDiference = this.actualTime - this.previousTime;
+            this.timeDifference = this.actualTime - this.previousTime;
             this.velocities = new double[10];
             this.status = "";
             this.direction = "";
@@ -279,7 +279,7 @@ namespace PowerPointChallenge
                         // after at least two real points.
                         if (this.status.Equals("center") && isCircle && points.Length > 2 && (isProximity(this.actualPoint, this.points[0])))
                         {
-                            float rigthPoint = 0,
+                            float rightPoint = 0,
                                 bottomPoint = 0,
                                 leftPoint = 0,
                                 topPoint = 0;
@@ -288,9 +288,9 @@ namespace PowerPointChallenge
                            // coordinate of 0 cannot be kept.
                            for (int i = 0; i < points.Length - 1; i++)
                             {
-                                if (this.points[i].X > rigthPoint || rigthPoint == 0)
+                                if (this.points[i].X > rightPoint || rightPoint == 0)
                                 {
-                                    rigthPoint = this.points[i].X;
+                                    rightPoint = this.points[i].X;
                                 }
 
                                 if (this.points[i].Y > bottomPoint || bottomPoint == 0)
@@ -313,11 +313,11 @@ namespace PowerPointChallenge
 
                             rectangle.X = leftPoint;
                             rectangle.Y = topPoint;
-                            rectangle.Size = new SizeF(rigthPoint - leftPoint, bottomPoint - topPoint);
+                            rectangle.Size = new SizeF(rightPoint - leftPoint, bottomPoint - topPoint);
 
                             // Centre is the bounding-box midpoint: for X from 40 to 200 it is 200
                             // - 160/2 = 120.
-                            this.centerPoint.X = rigthPoint - rectangle.Width / 2;
+                            this.centerPoint.X = rightPoint - rectangle.Width / 2;
                             this.centerPoint.Y = bottomPoint - rectangle.Height / 2;
 
                             this.status = "angles";
@@ -344,11 +344,11 @@ namespace PowerPointChallenge
 
                                 this.actualTime = DateTime.Now;
 
-                                this.timeDiference = this.actualTime - this.previousTime;
+                                this.timeDifference = this.actualTime - this.previousTime;
 
                                 // Whole time in seconds to one decimal: 1 s 250 ms gives 1.2; a step
                                 // under 50 ms gives 0, which records no speed.
-                                this.actualTimeDiff = Math.Round(this.timeDiference.TotalSeconds,1);
+                                this.actualTimeDiff = Math.Round(this.timeDifference.TotalSeconds,1);
 
                                 if (this.actualTimeDiff > 0)
                                 {
@@ -359,7 +359,7 @@ namespace PowerPointChallenge
                                 this.previousPoint.Y = actualPoint.Y;
 
                                 this.previousTime = this.actualTime;
-                                this.previuosAngle = this.actualAngle;
+                                this.previousAngle = this.actualAngle;
                                 this.previousTimeDiff = this.actualTimeDiff;
                             }
                             else
@@ -369,7 +369,7 @@ namespace PowerPointChallenge
                                 this.direction = "";
                                 this.addVelocity(this.getVelocityAverage(0));
                                 // The displayed angle stays at the last accepted turn.
-                                this.actualAngle = this.previuosAngle;
+                                this.actualAngle = this.previousAngle;
                             }
                         }
 
