@@ -302,7 +302,7 @@ namespace PowerPointChallenge
             slides = pres.Slides;
             if (slideNumber != null)
             {
-                index = int.Parse(slideNumber.ToString());
+                index = slideNumber;
             }
             else
             {
@@ -332,7 +332,7 @@ namespace PowerPointChallenge
             slides = pres.Slides;
             if (slideNumber != null)
             {
-                index = int.Parse(slideNumber.ToString());
+                index = slideNumber;
             }
             else
             {

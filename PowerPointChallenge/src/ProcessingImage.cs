@@ -139,7 +139,7 @@ namespace PowerPointChallenge
                 //esse controle é feito pres slep que entra como delay no final de cada processamento.
                 if (framesPerSecond != 0)
                 {
-                    initDate = new DateTime(DateTime.Now.Ticks);
+                    initDate = DateTime.Now;
                 }
 
                 try
