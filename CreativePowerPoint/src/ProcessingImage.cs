@@ -156,12 +156,9 @@ namespace CreativePowerPoint
                         {
                             if (currentContour.Convex && currentContour.Area > 200)
                             {
-                                Point[] pontot = currentContour.ToArray();
                                 int sumx = 0, sumy = 0;
                                 foreach (Point pt in currentContour.ToArray())
                                 {
-                                    PointF points;
-                                    points = new PointF((float)pt.X, (float)pt.Y);
                                     sumx += pt.X;
                                     sumy += pt.Y;
                                 }

@@ -185,14 +185,10 @@ namespace PowerPointChallenge
 
                         if (currentContour.Total >= 4 && currentContour.Convex && currentContour.Area > 200)
                         {
-                            currentContour.ToArray();
-
-
                             int x1 = 0, y1 = 0;
 
                             foreach (Point p in currentContour.ToArray())
                             {
-                                PointF actualPoint = new PointF(p.X, p.Y);
                                 x1 += p.X;
                                 y1 += p.Y;
                             }
