@@ -388,7 +388,7 @@ namespace CreativePowerPoint
             }
             // The stored values get weights 0, 0.1, 0.2, 0.3 and 0.4, and the new value gets
             // weight 1, all divided by 11. For example, if everything is 10: (10 + 10) / 11 = 1.8.
-            return Math.Round(total/(5+6),1);
+            return Math.Round(total / 11, 1);
         }
 
         private double getVelocityAverage()
@@ -401,7 +401,7 @@ namespace CreativePowerPoint
             }
             // The weights are 0, 0.06, ..., 0.24 (sum 0.6), divided by 10. If all values are 10
             // the result is 0.6. The oldest slot never counts.
-            return Math.Round(total / (4 + 6), 1);
+            return Math.Round(total / 10, 1);
         }
 
         /*
