@@ -92,7 +92,7 @@ namespace PowerPointChallenge
         */
         public void drawForm(Image<Bgr, byte> originalFrame, Image<Gray, Byte> grayFrame, double[] threshold, double angle, double timeDiff, double velocity, string direction, string processStatus)
         {
-                // Runs on the processing thread; images and labels are set through Invoke.
+                // Runs on the processing thread; images and labels are set through BeginInvoke.
                 this.velocity = velocity;
 
                 //correção do valor utilizado para guiar o power point para frente e para trás
@@ -106,9 +106,10 @@ namespace PowerPointChallenge
                 //para invocar uma janela do windos forms é necessário realizar a seguite
                // chamada
                 SetWindowsFormsCallback d = new SetWindowsFormsCallback(setWindowsForms);
-                // Invoke blocks until the UI thread has run setWindowsForms, so the next frame
+                // BeginInvoke queues setWindowsForms to the UI thread even during Load, where Mono's
+                // Invoke would run it here; EndInvoke blocks until it has run, so the next frame
                 // waits for it.
-                Invoke(d, new object[] { originalFrame, grayFrame, threshold, angle, timeDiff, this.velocity, processStatus });
+                EndInvoke(BeginInvoke(d, new object[] { originalFrame, grayFrame, threshold, angle, timeDiff, this.velocity, processStatus }));
         }
 
         //método da thread principal que recebe os parâmetros para atualisar no formulário janela
